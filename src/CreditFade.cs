@@ -1,0 +1,38 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class CreditFade : MonoBehaviour
+{
+    private Color myColor;
+
+    // Start is called before the first frame update
+    void Start()
+    {
+        GetComponent<Text>().color = Color.black;
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+        if (fadeInTime == true)
+        {
+           // Lerp clamps past 1, so the text turns grey over the first 4 seconds of play and stays
+           // grey while the ping-pong value is above 1.
+           lerpedColor = Color.Lerp(Color.black, Color.grey, Mathf.PingPong(Time.time / 4, 3));
+           GetComponent<Text>().color = lerpedColor;
+
+            counter += counter;
+        }
+
+        
+        if (counter == 10)
+        {
+            fadeInTime = false;
+        }
+    }
+
+    Color lerpedColor = Color.black;
+
+    bool fadeInTime = true;
+    private int counter;
+}
