@@ -49,6 +49,7 @@ public class BoardStickiesController : MonoBehaviour
         if (targetAudioSource && targetAudioSource.clip && targetAudioSource.time >= targetAudioSource.clip.length) {
             Debug.LogFormat("{0} is done playing. Revealing sticky!", targetAudioSource.name);
             this.FadeInChildren();
+            enabled = false; // reveal once: the clip's time stays at its end
         }
     }
 

@@ -28,11 +28,6 @@ public class RadioTuner : MonoBehaviour
             tunerSpeed = 1;
             knobSpeed = 100;
         }
-        Vector3 clampedTuner = tuner.transform.position;
-        // The clamp runs before this frame's movement, so the ball can sit one step past 1.75
-        // until the next frame. At tuner speed 1 and 60 fps, that is about 0.017 units.
-        clampedTuner.x = Mathf.Clamp(clampedTuner.x, -1.75f, 1.75f); // prevents the tuning ball from moving further than its intended path
-        tuner.transform.position = new Vector3(clampedTuner.x, tuner.transform.position.y, tuner.transform.position.z);
         // Holding A and D together cancels both the rotation and the movement.
         if (Input.GetKey(KeyCode.A)) // turn the tuning knob and move the ball to the left
         {
@@ -44,5 +39,8 @@ public class RadioTuner : MonoBehaviour
             dial.transform.Rotate(Vector3.forward * knobSpeed * Time.deltaTime);
             tuner.transform.position = new Vector3(tuner.transform.position.x + (tunerSpeed * Time.deltaTime), tuner.transform.position.y, tuner.transform.position.z);
         }
+        Vector3 clampedTuner = tuner.transform.position;
+        clampedTuner.x = Mathf.Clamp(clampedTuner.x, -1.75f, 1.75f); // prevents the tuning ball from moving further than its intended path
+        tuner.transform.position = new Vector3(clampedTuner.x, tuner.transform.position.y, tuner.transform.position.z);
     }
 }
