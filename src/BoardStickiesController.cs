@@ -83,11 +83,12 @@ public class BoardStickiesController : MonoBehaviour
     IEnumerator FadeAllSprites(float opacity, float duration)
     {
         for (var i = 0; i < sprites.Count; i ++) {
-            // The renderer is shown only for a target above zero.
-            sprites[i].enabled = opacity > 0f;
+            // The renderer shows while it fades and stays on only for a target above zero.
+            sprites[i].enabled = true;
             yield return StartCoroutine(
                 this.FadeTo(sprites[i].material, targetOpacity: opacity, duration: duration)
             );
+            sprites[i].enabled = opacity > 0f;
         }
     }
     
@@ -97,10 +98,11 @@ public class BoardStickiesController : MonoBehaviour
     IEnumerator FadeAllLines(float opacity, float duration)
     {
         for (var i = 0; i < lines.Count; i ++) {
-            lines[i].enabled = opacity > 0f;
+            lines[i].enabled = true;
             yield return StartCoroutine(
                 this.FadeTo(lines[i].material, targetOpacity: opacity, duration: duration)
             );
+            lines[i].enabled = opacity > 0f;
         }
     }
 

@@ -16,12 +16,12 @@ public class CreditFade : MonoBehaviour
     {
         if (fadeInTime == true)
         {
-           // Lerp clamps past 1, so the text turns grey over the first 4 seconds of play and stays
-           // grey while the ping-pong value is above 1.
+           // Lerp clamps past 1, so this colour turns grey over the first 4 seconds of play and stays
+           // grey while the ping-pong value is above 1. The text takes it for its first 10 frames.
            lerpedColor = Color.Lerp(Color.black, Color.grey, Mathf.PingPong(Time.time / 4, 3));
            GetComponent<Text>().color = lerpedColor;
 
-            counter += counter;
+            counter++;
         }
 
         

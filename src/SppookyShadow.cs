@@ -42,6 +42,7 @@ public class SppookyShadow : MonoBehaviour
         else if (!isRegularFlickering && flickeringCoroutine != null)
         {
             StopCoroutine(flickeringCoroutine);
+            flickeringCoroutine = null;
         }
     }
 

@@ -215,13 +215,16 @@ public class JobTests
     }
 
     [Fact]
-    public void CreditsTextStartsBlackAndTurnsGrey()
+    public void CreditsTextStartsBlackFadesWithTheTimeOfPlayThenHolds()
     {
         game.Run("start");
         game.Run("credits");
         game.Run("wait 0.02");
         Assert.Equal(0, game.creditsText.color.r, 1);
+        game.Run("wait 0.2");
+        var faded = game.creditsText.color;
+        Assert.True(faded.r > 0);
         game.Run("wait 4");
-        Assert.Equal(Color.grey, game.creditsText.color);
+        Assert.Equal(faded, game.creditsText.color);
     }
 }
