@@ -135,12 +135,10 @@ public class BoardStickiesController : MonoBehaviour
         // Each routine is stepped here rather than started, so the next begins only after the
         // previous is exhausted. Yielded values, including nested coroutines, pass through to
         // Unity.
-        var currentRoutine = null as IEnumerator;
         foreach (var routine in routines)
         {
-            currentRoutine = routine;
-            while (currentRoutine.MoveNext())
-                yield return currentRoutine.Current;
+            while (routine.MoveNext())
+                yield return routine.Current;
         }
     }
 }
